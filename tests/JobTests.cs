@@ -72,6 +72,8 @@ public class JobTests
     {
         Check(Adopted + "; hold right 3", "rot=(0, 195, 0)");
         Check("hold left 2", "rot=(0, 185, 0)");
+        Check("click main; hold right 2", "zoom=Globe");
+        Assert.Equal($"{(Quaternion.Euler(0, 10, 0) * Quaternion.Euler(-90, 30, 0)).eulerAngles}", $"{app.Get("Globe").transform.rotation.eulerAngles}");
     }
 
     [Fact]
@@ -107,7 +109,7 @@ public class JobTests
     public void DragTurnsTheGlobeAboutItsZWhenShown()
     {
         Check(Adopted + "; click main; drag 30 0", "rot=(0, 180, 0)");
-        Assert.Equal((Quaternion.Euler(-90, 30, 0) * Quaternion.Euler(0, 0, -30)).eulerAngles, app.Get("Globe").transform.rotation.eulerAngles);
+        Assert.Equal($"{(Quaternion.Euler(-90, 30, 0) * Quaternion.Euler(0, 0, -30)).eulerAngles}", $"{app.Get("Globe").transform.rotation.eulerAngles}");
     }
 
     [Fact]
@@ -206,9 +208,9 @@ public class JobTests
     {
         Assert.Equal(2, QualitySettings.vSyncCount);
         var spinner = app.Get("Loading").transform;
-        Check("toggle pause on; found animal", "loading=on");
+        Check("found animal", "loading=on");
         Assert.Equal(10, spinner.rotation.eulerAngles.z, 3);
-        Check("frames 1", "loading=off");
+        Check("toggle pause on; frames 1", "loading=off time=0");
         Assert.Equal(20, spinner.rotation.eulerAngles.z, 3);
         Check("found airflow", "loading=on");
         Assert.Equal(10, spinner.rotation.eulerAngles.z, 3);
