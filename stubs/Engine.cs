@@ -135,6 +135,7 @@ namespace UnityEngine
             PlayerPrefs.strings.Clear();
             Application.quitRequested = false;
             Screen.orientation = ScreenOrientation.Portrait;
+            QualitySettings.vSyncCount = 1;
             EventSystems.EventSystem.current.pointerOverUI = false;
         }
 
