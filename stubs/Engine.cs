@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 #pragma warning disable CS0660, CS0661 // Equality stays by reference; == also treats destroyed as null.
@@ -48,16 +47,13 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        /// <summary>A RequireComponent is added first; serialized UnityEvents start empty, as the
-        /// engine's serializer leaves them. A RectTransform takes the Transform's place.</summary>
+        /// <summary>A RequireComponent is added first. A RectTransform takes the Transform's place.</summary>
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
-            foreach (var f in Engine.Fields(type).Where(f => typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null))
-                f.SetValue(c, Activator.CreateInstance(f.FieldType));
             if (c is Transform t)
             {
                 if (transform == null) components.Add(t); else components[0] = t;

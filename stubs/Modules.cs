@@ -7,16 +7,14 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase { }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         UnityAction calls;
         public void AddListener(UnityAction call) => calls += call;
         public void Invoke() => calls?.Invoke();
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) => calls += call;
