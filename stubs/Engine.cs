@@ -210,12 +210,15 @@ namespace UnityEngine
 
         internal static void Sleep(GameObject root)
         {
-            foreach (var b in root.Tree().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.on).ToList())
-            {
-                b.on = false;
-                b.routines.Clear();
-                Call(b, "OnDisable");
-            }
+            foreach (var b in root.Tree().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.on).ToList()) Disable(b);
+        }
+
+        /// <summary>OnDisable, and the behaviour's coroutines end.</summary>
+        static void Disable(MonoBehaviour b)
+        {
+            b.on = false;
+            b.routines.Clear();
+            Call(b, "OnDisable");
         }
 
         internal static void Kill(Object o)
@@ -223,12 +226,7 @@ namespace UnityEngine
             if (!o) return;
             if (o is Component c)
             {
-                if (c is MonoBehaviour b && b.on)
-                {
-                    b.on = false;
-                    b.routines.Clear();
-                    Call(b, "OnDisable");
-                }
+                if (c is MonoBehaviour b && b.on) Disable(b);
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
                 return;
