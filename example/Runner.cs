@@ -73,6 +73,12 @@ namespace Example
                         Engine.Step(() => (Input.mousePosition, Input.mouseHeld) = (from + new Vector3(Number(1), Number(2), 0), true));
                         Engine.Step(() => Input.mouseReleased = true);
                         break;
+                    case "swipe":
+                        // One finger; the device's simulated mouse follows it.
+                        var start = new Vector3(100, 100, 0);
+                        foreach (var at in new[] { start, start + new Vector3(Number(1), Number(2), 0) })
+                            Engine.Step(() => (Input.touches, Input.mousePosition) = (new[] { new Touch { position = at } }, at));
+                        break;
                     case "pinch":
                         var d = Number(1);
                         Engine.Step(() => Input.touches = new[]

@@ -99,6 +99,7 @@ namespace Example
             Button("main", controller.OnButton);
             Button("play", controller.PlayVoiceover);
             Button("stop", controller.StopVoiceover);
+            Button("roar", lion.GetComponent<ModelAudio>().Roar);
             HoldButton("rotx", () => controller.RotateX(5));
             HoldButton("roty", () => controller.RotateY(5));
             HoldButton("zoomin", () => zoom.ZoomIn(10));

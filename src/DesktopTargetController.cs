@@ -160,8 +160,10 @@ public class DesktopTargetController : MonoBehaviour
     public void StopVoiceover()
     {
         voiceoverSource.Stop();
-        // Also ends any narration coroutine still waiting.
+        // Also ends any narration coroutine still waiting, so the model sound it paused resumes here.
         StopAllCoroutines();
+        if (modelAudio != null)
+            modelAudio.UnPause();
     }
 
 

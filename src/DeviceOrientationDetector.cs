@@ -20,6 +20,7 @@ public class DeviceOrientationDetector : MonoBehaviour
         else
         {
             OnChangeToLandscape.Invoke();
+            portrait = false;
         }
     }
 

@@ -32,8 +32,8 @@ public class PinchZoom : MonoBehaviour
         //Is there one touch or a held mouse button?
         if (Input.touchCount == 1 || Input.GetMouseButton(0))
         {
-            // Input over UI elements neither rotates nor zooms.
-            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+            // Input over UI elements neither rotates nor zooms. A touch is checked by its finger.
+            if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount == 1 ? Input.GetTouch(0).fingerId : -1))
             {
                 if (dragging)
                 {

@@ -209,8 +209,11 @@ public class TargetController : MonoBehaviour
     public void StopVoiceover()
     {
         voiceoverSource.Stop();
-        // This also stops any running rotation coroutine on this component.
+        // This also stops any running rotation coroutine on this component, and the narration
+        // coroutine, so the model sound it paused resumes here.
         StopAllCoroutines();
+        if (modelAudio != null)
+            modelAudio.UnPause();
     }
 
     private IEnumerator Voiceover()

@@ -30,6 +30,7 @@ public class ToggleModel : MonoBehaviour
     private void OnDisable()
     {
         // The shared label is always hidden when this component is disabled.
+        state = false;
         FindObjectOfType<TargetController>().label.SetActive(false);
     }
 }

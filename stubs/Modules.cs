@@ -79,7 +79,11 @@ namespace UnityEngine.EventSystems
     public class EventSystem
     {
         public static EventSystem current { get; } = new();
+        /// <summary>The host's word that the pointer in play is over UI: a touch's finger while one is
+        /// down, else the mouse (pointer -1).</summary>
         public bool pointerOverUI;
-        public bool IsPointerOverGameObject() => pointerOverUI;
+        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
+        public bool IsPointerOverGameObject(int pointerId) =>
+            pointerOverUI && (pointerId == -1 ? Input.touchCount == 0 : System.Array.Exists(Input.touches, t => t.fingerId == pointerId));
     }
 }

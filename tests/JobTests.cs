@@ -83,7 +83,7 @@ public class JobTests
         Check("click play", "voiceover=on sound=off");
         Check("frames 25", "voiceover=off sound=on");
         Check("click play; click play", "voiceover=off");
-        Check("click play; click stop", "voiceover=off");
+        Check("click play; click stop", "voiceover=off sound=on");
     }
 
     [Fact]
@@ -103,7 +103,7 @@ public class JobTests
     }
 
     [Fact]
-    public void InputOverUiDoesNothing() => Check(Adopted + "; ui on; drag 30 0; scroll 1", "rot=(0, 180, 0) scale=(1, 1, 1)");
+    public void InputOverUiDoesNothing() => Check(Adopted + "; ui on; drag 30 0; swipe 30 0; scroll 1", "rot=(0, 180, 0) scale=(1, 1, 1)");
 
     [Fact]
     public void DragTurnsTheGlobeAboutItsZWhenShown()
@@ -157,6 +157,7 @@ public class JobTests
         Check("hold roty 2", "rot=(15, 190, 0)");
         Check("click main", "globe=on shown=off");
         Check("click main; click play", "globe=off shown=on voiceover=on");
+        Check("click roar; click play; click stop", "voiceover=off sound=on");
         Check("click airflow; click main", "model=Wind time=0");
         Check("click volcano; click main", "model=Volcano parts=Erupting");
     }
