@@ -44,7 +44,7 @@ public class DesktopTargetController : MonoBehaviour
         globe.SetActive(false);
         nature.SetActive(true);
         nature.transform.localPosition = Vector3.zero;
-        nature.transform.rotation = Quaternion.Euler(0, 0, 0);
+        nature.transform.rotation = Quaternion.identity;
         nature.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         model.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         audioClip = model.AudioClip;

@@ -55,7 +55,7 @@ public class TargetController : MonoBehaviour
         globe.SetActive(false);
         nature.SetActive(true);
         nature.transform.localPosition = Vector3.zero;
-        nature.transform.rotation = Quaternion.Euler(0, 0, 0);
+        nature.transform.rotation = Quaternion.identity;
         // The nature object is reset to origin, zero rotation and half scale every time an animal
         // model is set.
         nature.transform.localScale = new Vector3(.5f, .5f, .5f);
